@@ -148,7 +148,7 @@ public class script : MonoBehaviour {
         // fixed timestep of 0.02 s. The two checks below pad the text to two decimals. For
         // example, 150 ticks gives "3", which becomes "3,00", and 125 ticks gives "2,5", which
         // becomes "2,50".
-        string scoreString = (timeInt / 50.0f).ToString(); //ye i know dumb but fixes ","
+        string scoreString = (timeInt / 50.0f).ToString().Replace('.', ','); //ye i know dumb but fixes ","
         if (scoreString.Length == (timeInt / 50).ToString().Length) {
             scoreString += ",00";
         }
