@@ -78,9 +78,14 @@ public static class Program {
         typeof(script).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(game, null);
     }
 
-    static void Print(script game) {
+    /// <summary>The names of the active panels, in the script's order.</summary>
+    public static string ActivePanels(script game) {
         var panels = typeof(script).GetFields().Where(field => field.Name.EndsWith("Panel") && ((GameObject)field.GetValue(game)).activeSelf);
-        Console.WriteLine("-- panels: " + string.Join(" ", panels.Select(field => field.Name)));
+        return string.Join(" ", panels.Select(field => field.Name));
+    }
+
+    static void Print(script game) {
+        Console.WriteLine("-- panels: " + ActivePanels(game));
         Console.WriteLine("   score: " + game.score.text + " | endScore: " + game.endScore.text + " | highscoreText: " + game.highscoreText.text + " " + Format(game.highscoreText.color));
         Console.WriteLine("   easy: " + game.easyHS.text + " " + Format(game.easy.image.color) + " | medium: " + game.mediumHS.text + " " + Format(game.medium.image.color) + " | hard: " + game.hardHS.text + " " + Format(game.hard.image.color));
         Console.WriteLine("   player: " + Format(game.player.transform.position) + " | ball: " + Format(game.ball.transform.position) + " | camera size: " + game.mainCamera.orthographicSize);
