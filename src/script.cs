@@ -12,10 +12,10 @@ public class script : MonoBehaviour {
     public GameObject changelogPanel;
     public GameObject pauseButtonPanel;
     /// <summary>
-    /// SCD is the number of fixed-step ticks given at start and added per ball scored. easy, medium
-    /// and hard set 400, 300 and 200, which is 8, 6 and 4 seconds at 50 ticks per second.
+    /// scoreCountDown is the number of fixed-step ticks given at start and added per ball scored.
+    /// easy, medium and hard set 400, 300 and 200, which is 8, 6 and 4 seconds at 50 ticks per second.
     /// </summary>
-    int SCD = 300; //scoreCountDown
+    int scoreCountDown = 300;
 
     public Button easy;
     public Button medium;
@@ -112,22 +112,22 @@ public class script : MonoBehaviour {
         }
 
         // With no stored choice, medium is used and highlighted. A stored value other than the
-        // three names leaves SCD at 300 and highlights no button.
+        // three names leaves scoreCountDown at 300 and highlights no button.
         if (PlayerPrefs.HasKey("difficultySelected")) {
             switch (PlayerPrefs.GetString("difficultySelected")) {
                 case ("easy"):
                     easy.image.color = new Color(166f / 255f, 255f / 255f, 170f / 255f);
-                    SCD = 400;
+                    scoreCountDown = 400;
                     difficultySelected = "easy";
                     break;
                 case ("medium"):
                     medium.image.color = new Color(248f / 255f, 255f / 255f, 166f / 255f);
-                    SCD = 300;
+                    scoreCountDown = 300;
                     difficultySelected = "medium";
                     break;
                 case ("hard"):
                     hard.image.color = new Color(255f / 255f, 166f / 255f, 166f / 255f);
-                    SCD = 200;
+                    scoreCountDown = 200;
                     difficultySelected = "hard";
                     break;
                 default:
@@ -135,7 +135,7 @@ public class script : MonoBehaviour {
             }
         } else {
             medium.image.color = new Color(248f / 255f, 255f / 255f, 166f / 255f);
-            SCD = 300;
+            scoreCountDown = 300;
             difficultySelected = "medium";
         }
 
@@ -239,7 +239,7 @@ public class script : MonoBehaviour {
             // inside the smaller box of ±5 by ±2.5. Unity's float Random.Range includes its upper
             // bound.
             if (ball.transform.position.y > 4.7f || ball.transform.position.y < -4.7f || ball.transform.position.x > 7.7f || ball.transform.position.x < -7.7f) {
-                timeInt += SCD;
+                timeInt += scoreCountDown;
                 scoreInt++;
                 ball.transform.position = new Vector3(Random.Range(-5.0f, 5.01f), Random.Range(-2.5f, 2.51f), player.transform.position.z);
             }
@@ -265,12 +265,12 @@ public class script : MonoBehaviour {
     }
 
     /// <summary>
-    /// The clock resets to the current difficulty's SCD, so a difficulty change takes effect from
-    /// the next game.
+    /// The clock resets to the current difficulty's scoreCountDown, so a difficulty change takes
+    /// effect from the next game.
     /// </summary>
     public void PlayClicked() {
         playing = true;
-        timeInt = SCD;
+        timeInt = scoreCountDown;
         scoreInt = 0;
 
         scorePanel.SetActive(true);
@@ -295,14 +295,14 @@ public class script : MonoBehaviour {
 
 
     /// <summary>
-    /// The highlight, SCD, the saved pref and difficultySelected change together.
+    /// The highlight, scoreCountDown, the saved pref and difficultySelected change together.
     /// difficultySelected also forms the high-score key, as in "easyHS".
     /// </summary>
     public void easyClicked() {
         medium.image.color = Color.white;
         easy.image.color = new Color(166f / 255f, 255f / 255f, 170f / 255f);
         hard.image.color = Color.white;
-        SCD = 400;
+        scoreCountDown = 400;
         PlayerPrefs.SetString("difficultySelected", "easy");
         difficultySelected = "easy";
     }
@@ -311,7 +311,7 @@ public class script : MonoBehaviour {
         medium.image.color = new Color(248f / 255f, 255f / 255f, 166f / 255f);
         easy.image.color = Color.white;
         hard.image.color = Color.white;
-        SCD = 300;
+        scoreCountDown = 300;
         PlayerPrefs.SetString("difficultySelected", "medium");
         difficultySelected = "medium";
     }
@@ -320,7 +320,7 @@ public class script : MonoBehaviour {
         medium.image.color = Color.white;
         easy.image.color = Color.white;
         hard.image.color = new Color(255f / 255f, 166f / 255f, 166f / 255f);
-        SCD = 200;
+        scoreCountDown = 200;
         PlayerPrefs.SetString("difficultySelected", "hard");
         difficultySelected = "hard";
     }
