@@ -342,11 +342,11 @@ public class script : MonoBehaviour {
     }
 
     /// <summary>
-    /// Leaving through the menu also saves the score as a high score when it beats the stored one,
-    /// so leaving a game from pause still counts.
+    /// Leaving a paused game through the menu also saves its score as a high score when it beats
+    /// the stored one. Times-up has saved its score already, and how-to-play and changelog have
+    /// no game, so those leave the high scores alone.
     /// </summary>
     public void openMainMenu() {
-        paused = false;
         pausedPanel.SetActive(false);
         movementPanel.SetActive(false);
         pauseButtonPanel.SetActive(false);
@@ -356,10 +356,11 @@ public class script : MonoBehaviour {
         howToPlayPanel.SetActive(false);
         changelogPanel.SetActive(false);
         
-        if (scoreInt > PlayerPrefs.GetInt(difficultySelected + "HS") || !PlayerPrefs.HasKey(difficultySelected + "HS")) {
+        if (paused == true && (scoreInt > PlayerPrefs.GetInt(difficultySelected + "HS") || !PlayerPrefs.HasKey(difficultySelected + "HS"))) {
             PlayerPrefs.SetInt(difficultySelected + "HS", scoreInt);
             updateHighscores();
         }
+        paused = false;
 
         if(widenedTheScorePanel == true) {
             score.text = "";

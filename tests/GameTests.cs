@@ -226,6 +226,11 @@ public class GameTests : IDisposable {
         Assert.Equal("menuPanel", Program.ActivePanels(game));
         Assert.Equal("Highscore: 1", game.mediumHS.text);
         Assert.Equal(1, PlayerPrefs.GetInt("mediumHS"));
+        game.hardClicked();
+        game.howToPlayClicked();
+        game.openMainMenu();
+        Assert.False(PlayerPrefs.HasKey("hardHS"));
+        Assert.Equal("Highscore: -", game.hardHS.text);
     }
 
     [Fact]
