@@ -282,7 +282,7 @@ public class script : MonoBehaviour {
 
         ball.transform.position = new Vector3(Random.Range(-5.0f, 5.01f), Random.Range(-2.5f, 2.51f), ball.transform.position.z);
         player.transform.position = new Vector3(0, 0, player.transform.position.z);
-        player.transform.rotation = new Quaternion(0, 0, 0, 0);
+        player.transform.rotation = new Quaternion(0, 0, 0, 1);
     }
 
     public void openK327EU() {
